@@ -192,6 +192,9 @@ namespace garvilia
             else
             {
                this.radioButton2.IsChecked = true;
+               printFunction = false;
+               subMenuItem_On.Checked = false;
+               subMenuItem_Off.Checked = true;
             }
             //proxy setting
 
