@@ -116,8 +116,8 @@ namespace garvilia
             {
                 using (Font font = new Font(FontFamily.GenericSansSerif, 36))
                 using (Brush brush = new SolidBrush(Color.FromArgb(96, Color.Gray)))
+                using (StringFormat center = new StringFormat())
                 {
-                    StringFormat center = new StringFormat();
                     center.Alignment = StringAlignment.Center;
                     center.LineAlignment = StringAlignment.Center;
                     e.Graphics.DrawString(markInfo, font, brush, area, center);
