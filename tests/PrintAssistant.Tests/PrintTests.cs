@@ -79,16 +79,18 @@ namespace PrintAssistant.Tests
             ArrayList supported = new PrinterInfo(printerName).getPaperSize();
             FieldInfo document = typeof(DocumentPrint).GetField("document", BindingFlags.NonPublic | BindingFlags.Instance);
 
-            DocumentPrint a4 = new DocumentPrint(image("a4.png"), "a4.png", "43");
-            a4.setPaperSize("A4", supported);
-            PaperSize picked = ((PrintDocument)document.GetValue(a4)).DefaultPageSettings.PaperSize;
-            Assert.Equal("A4", picked.PaperName);
-            Assert.Contains(picked.ToString(), supported.Cast<string>());
+            // the queue's default paper is A4, so the paper is first moved away from it
+            DocumentPrint printDoc = new DocumentPrint(image("paper.png"), "paper.png", "43");
+            PageSettings page = ((PrintDocument)document.GetValue(printDoc)).DefaultPageSettings;
+            printDoc.setPaperSize("A5", supported);
+            Assert.Equal("A5", page.PaperSize.PaperName);
 
-            DocumentPrint unknown = new DocumentPrint(image("b.png"), "b.png", "44");
-            PaperSize before = ((PrintDocument)document.GetValue(unknown)).DefaultPageSettings.PaperSize;
-            unknown.setPaperSize("No such paper", supported);
-            Assert.Equal(before.ToString(), ((PrintDocument)document.GetValue(unknown)).DefaultPageSettings.PaperSize.ToString());
+            printDoc.setPaperSize("No such paper", supported);
+            Assert.Equal("A5", page.PaperSize.PaperName);
+
+            printDoc.setPaperSize("A4", supported);
+            Assert.Equal("A4", page.PaperSize.PaperName);
+            Assert.Contains(page.PaperSize.ToString(), supported.Cast<string>());
         }
     }
 }
