@@ -34,10 +34,9 @@ namespace garvilia
                 FileStream createFile = File.Create(fileAbsPath);
                 createFile.Close();
                 log.WriteLine("create xml file to record mail uid: " + fileAbsPath);
+                // Only a new file gets the empty root; an existing one keeps its account entries.
+                initRecordXmlFile();
             }
-            // This always runs, even when the file already existed, and rewrites it to an empty
-            // root, so every stored account entry is discarded.
-            initRecordXmlFile();
         }
 
         /**

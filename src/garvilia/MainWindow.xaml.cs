@@ -334,6 +334,7 @@ namespace garvilia
             catch (Exception e)
             {
                 log.WriteLine("[gridViewShowNotPage]read " + filename + "error: " + e.Message);
+                xmlData.Close();
                 return;
             }
 
@@ -432,39 +433,46 @@ namespace garvilia
 
             int jobMarkValue = 0;
             ArrayList list = new ArrayList();
-            while (xmlData.Read())
+            try
             {
-                if (xmlData.NodeType == XmlNodeType.Element)
+                while (xmlData.Read())
                 {
-                    switch (xmlData.LocalName)
+                    if (xmlData.NodeType == XmlNodeType.Element)
                     {
-                        case "PrintTime":
-                            jobMarkValue++;
-                            list.Add(jobMarkValue.ToString());
-                            list.Add(xmlData.ReadString());
-                            break;
-                        case "Time":
-                            list.Add(xmlData.ReadString());
-                            break;
-                        case "User":
-                            list.Add(xmlData.ReadString());
-                            break;
-                        case "DocName":
-                            list.Add(xmlData.ReadString());
-                            break;
-                        case "Page":
-                            list.Add(xmlData.ReadString());
-                            break;
-                        case "Size":
-                            list.Add(xmlData.ReadString());
-                            break;
-                        case "Result":
-                            list.Add(xmlData.ReadString());
-                            this.UpdateGridView(list);
-                            list.Clear();
-                            break;
+                        switch (xmlData.LocalName)
+                        {
+                            case "PrintTime":
+                                jobMarkValue++;
+                                list.Add(jobMarkValue.ToString());
+                                list.Add(xmlData.ReadString());
+                                break;
+                            case "Time":
+                                list.Add(xmlData.ReadString());
+                                break;
+                            case "User":
+                                list.Add(xmlData.ReadString());
+                                break;
+                            case "DocName":
+                                list.Add(xmlData.ReadString());
+                                break;
+                            case "Page":
+                                list.Add(xmlData.ReadString());
+                                break;
+                            case "Size":
+                                list.Add(xmlData.ReadString());
+                                break;
+                            case "Result":
+                                list.Add(xmlData.ReadString());
+                                this.UpdateGridView(list);
+                                list.Clear();
+                                break;
+                        }
                     }
                 }
+            }
+            catch (Exception e)
+            {
+                log.WriteLine("[gridViewUpdateFromConfigFile]read " + filename + " error: " + e.Message);
             }
             xmlData.Close();
             log.WriteLine("[gridViewUpdateFromConfigFile]exit normal");
@@ -1841,7 +1849,14 @@ namespace garvilia
          {
              log.WriteLine("[writeXmlDataToHDDfile]write to xml");
              xmlOperate operateXmlHDD = new xmlOperate();
-             operateXmlHDD.addDataToXmlFile(handleJobHistory.Value);
+             try
+             {
+                 operateXmlHDD.addDataToXmlFile(handleJobHistory.Value);
+             }
+             catch (Exception e)
+             {
+                 log.WriteLine("[writeXmlDataToHDDfile]write to xml error: " + e.Message);
+             }
              handleJobHistory = handleJobHistory.Next;
          }
      }
@@ -2640,7 +2655,12 @@ namespace garvilia
                             log.WriteLine("[getContentAndPrint]print document error: "+e.Message);
                             
                             if(addPrintingList)
-                                printJobList.RemoveLast();
+                            {
+                                lock (this)
+                                {
+                                    printJobList.RemoveLast();
+                                }
+                            }
 
                             MessageBox.Show(e.Message);
                             
@@ -2978,6 +2998,12 @@ namespace garvilia
 		{
 			if (!recordProxyValue())
 			{
+				//窗口不关闭，重新启动之前停止的线程
+				jobViewAlwaysWorking = true;
+				startViewPrintjobThread();
+				startRecordPrintJobThread();
+				if (printJobActived && printFunction)
+					startMailProcessThread();
 				e.Cancel = true;
 				return;
 			}
@@ -3100,6 +3126,7 @@ namespace garvilia
         try
         {
             xmlData = new XmlTextReader(filename);
+            xmlData.DtdProcessing = DtdProcessing.Ignore;
 
             while (xmlData.Read())
             {
@@ -3147,6 +3174,8 @@ namespace garvilia
         catch (Exception e)
         {
             log.WriteLine("[readPrintSetupFromXml]read xml error: "+e.Message);
+            if (xmlData != null)
+                xmlData.Close();
         }
 
         Console.WriteLine("NumberOfCopys = {0}", numbersOfCopis);

@@ -64,7 +64,7 @@ namespace garvilia
         /// <summary>
         /// Matches by driver name, ignoring case under the current culture. Returns true at once if
         /// the current default already uses that driver. Otherwise it makes the first printer with
-        /// that driver the default.
+        /// that driver the default, and returns false if that fails.
         /// </summary>
         public static bool setDefaultPrinter(String driverName)
         {
@@ -91,8 +91,12 @@ namespace garvilia
                 driver = printer["DriverName"] as string;
                 if (driver.Equals(driverName, StringComparison.CurrentCultureIgnoreCase))
                 {
-                    // Calls method.
-                    printer.InvokeMethod("SetDefaultPrinter", new object[] { name });
+                    // Calls method; a nonzero return value means the default was not changed.
+                    if (Convert.ToUInt32(printer.InvokeMethod("SetDefaultPrinter", new object[] { name })) != 0)
+                    {
+                        Console.WriteLine("set printerName({0}) driverName({1}) failed", name, driver);
+                        return false;
+                    }
                     Console.WriteLine("set printerName({0}) driverName({1}) success", name, driver);
                     return true;
                 }
@@ -143,8 +147,8 @@ namespace garvilia
                 Console.WriteLine("Supported Paper Sizes:");
                 foreach (PaperSize paperSettings in printerSettings.PaperSizes)
                 {
-                    // Keeps only sizes whose Kind is a named PaperKind value. Driver-specific kind
-                    // numbers are dropped.
+                    // Kind reports a driver-specific size as PaperKind.Custom, which is a named value,
+                    // so every size the driver reports is kept.
                     if (Enum.IsDefined(paperSettings.Kind.GetType(), paperSettings.Kind))
                     {
                         Console.WriteLine("  {0}", paperSettings);

@@ -78,6 +78,9 @@ namespace PrintAssistant.Tests
 
             Assert.Empty(fetch(mail));
             Assert.Empty(fetch(mailbox("alice@example.test", "secret")));
+            // creating the record file again keeps the handled UIDs
+            new MailUidRecordUtil(Global.configFileSavedPath, "MailUid.xml").createRecordXmlFile();
+            Assert.Empty(fetch(mailbox("alice@example.test", "secret")));
         }
 
         [Fact]
