@@ -84,8 +84,7 @@ namespace garvilia
         public ArrayList downloadAllMatchedMail(String subject)
         {
             ArrayList mailList = new ArrayList();
-            if (!File.Exists(Global.configFileSavedPath + uidRecordFileName))
-                uidRecord.createRecordXmlFile();
+            uidRecord.createRecordXmlFile();
             String record = uidRecord.getNodeContent(user);
             uint handledUid = record == null ? 0 : Convert.ToUInt32(record);
             uint lastUid = handledUid;
