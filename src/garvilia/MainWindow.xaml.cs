@@ -1546,7 +1546,7 @@ namespace garvilia
                     }
 
         			viewHandleJobStatusWithResult.Add(handleJobHistory.Value[3]);
-        			viewHandleJobStatusWithResult.Add((String)"OK");
+        			viewHandleJobStatusWithResult.Add("OK");
         			view.Dispatcher.Invoke(
                                           new InvokeDelegate(this.UpdateGridView),
                                            new object[] { viewHandleJobStatusWithResult });
@@ -1643,7 +1643,7 @@ namespace garvilia
                     viewHandleJobStatusWithResult.Add(finalPrintPages.ToString());
                 }
                 viewHandleJobStatusWithResult.Add(handleJobHistory.Value[3]);
-				viewHandleJobStatusWithResult.Add((String)"OK");
+				viewHandleJobStatusWithResult.Add("OK");
 				view.Dispatcher.Invoke(
                                           new InvokeDelegate(this.UpdateGridView),
                                            new object[] { viewHandleJobStatusWithResult });
@@ -2615,26 +2615,26 @@ namespace garvilia
                             if (!((String)attachmentName[i]).EndsWith(".xml"))
                             {
                                 ArrayList handleJobStatusFromBegin = new ArrayList();
-                                handleJobStatusFromBegin.Add((String)jobId + "_" + (String)attachmentName[i]);
-                                handleJobStatusFromBegin.Add((String)date);
+                                handleJobStatusFromBegin.Add(jobId + "_" + (String)attachmentName[i]);
+                                handleJobStatusFromBegin.Add(date);
                                 handleJobStatusFromBegin.Add((String)attachmentName[i]);
-                                handleJobStatusFromBegin.Add((String)size.ToString() + "KB");
-                                handleJobStatusFromBegin.Add((String)"0");
-                                handleJobStatusFromBegin.Add((String)"1");
-					            handleJobStatusFromBegin.Add((String)"garvilia");
+                                handleJobStatusFromBegin.Add(size.ToString() + "KB");
+                                handleJobStatusFromBegin.Add("0");
+                                handleJobStatusFromBegin.Add("1");
+					            handleJobStatusFromBegin.Add("garvilia");
                                 //是否被发送后命中
-                                handleJobStatusFromBegin.Add((String)"false");
+                                handleJobStatusFromBegin.Add("false");
                                 //是否已经进行信息的转移
-                                handleJobStatusFromBegin.Add((String)"false");
+                                handleJobStatusFromBegin.Add("false");
                                 //是否已经删除
-                                handleJobStatusFromBegin.Add((String)"false");
+                                handleJobStatusFromBegin.Add("false");
 					
                                 DateTime now = System.DateTime.Now; 
                                 String nowTime = now.ToString("yyyy-M-d H:mm:ss");
                                 Console.WriteLine("***********************************"+nowTime);
 
-                                handleJobStatusFromBegin.Add((String)nowTime);
-                                handleJobStatusFromBegin.Add((String)numbersOfCopis.ToString());
+                                handleJobStatusFromBegin.Add(nowTime);
+                                handleJobStatusFromBegin.Add(numbersOfCopis.ToString());
 
                                 Console.WriteLine("enter add printjoblist");
                                 lock (this)
@@ -2855,7 +2855,7 @@ namespace garvilia
             foreach (ManagementObject job in jobCollection)
             {
                 String tmp = job.Properties["Name"].Value.ToString();
-                char[] charSpliter = {Convert.ToChar(",")};
+                char[] charSpliter = {','};
                 String jobName = tmp.Split(charSpliter)[0];
                 int jobNumber = Convert.ToInt32(tmp.Split(charSpliter)[1]);
 
@@ -2940,7 +2940,7 @@ namespace garvilia
                             viewDeleteJobStatusWithResult.Add(finalPrintPages.ToString());
                         }
                         viewDeleteJobStatusWithResult.Add(handleJobHistory.Value[3]);
-                        viewDeleteJobStatusWithResult.Add((String)"Delete");
+                        viewDeleteJobStatusWithResult.Add("Delete");
 
 
                 Console.WriteLine("[deletePrintJob]add delete job to history----------------");
@@ -3378,13 +3378,13 @@ namespace garvilia
         log.WriteLine("\n\n test add button  \n\n");
 
         System.Collections.ArrayList valueList = new System.Collections.ArrayList();
-        valueList.Add((String)"2013-3-25 20:00:00");
-        valueList.Add((String)"2013-3-25 20:00:00");
-        valueList.Add((String)"testuser");
-        valueList.Add((String)"test110.JPG");
-        valueList.Add((String)"120");
-        valueList.Add((String)"100.00KB");
-        valueList.Add((String)"OK");
+        valueList.Add("2013-3-25 20:00:00");
+        valueList.Add("2013-3-25 20:00:00");
+        valueList.Add("testuser");
+        valueList.Add("test110.JPG");
+        valueList.Add("120");
+        valueList.Add("100.00KB");
+        valueList.Add("OK");
 
         XmlDocument xDoc = new XmlDocument();
         xDoc.Load(filename2);
