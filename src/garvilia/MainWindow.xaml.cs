@@ -287,7 +287,7 @@ namespace garvilia
             {
                 while (xmlData.Read())
                 {
-                    if (count > 100)
+                    if (count > Global.printJobHistoryShowMaxNumber)
                         continue;
                     if (xmlData.NodeType == XmlNodeType.Element)
                     {
@@ -3280,7 +3280,7 @@ namespace garvilia
    		log.WriteLine("[initialMailInfo]imapPort = "+imapPort);
    		log.WriteLine("[initialMailInfo]SSLUsed = "+isSSL);
 
-   		for(;initialServerSelection < 4;initialServerSelection++){
+   		for(;initialServerSelection < Global.maxServerNumber;initialServerSelection++){
 			Console.WriteLine("#### server address :"+Global.mailServerAddress[initialServerSelection,0]);
 			if(email_server.Equals(Global.mailServerAddress[initialServerSelection,0])){
 				break;	
@@ -3290,7 +3290,7 @@ namespace garvilia
 		this.mailAddressBox.SelectedIndex = initialServerSelection;
 		
 		
-		if(4 == initialServerSelection){
+		if(Global.maxServerNumber == initialServerSelection){
 			mailAddressBox.IsTextSearchEnabled = false;
 			mailAddressBox.IsEditable = true;
 		}else{
@@ -3310,7 +3310,7 @@ namespace garvilia
   		else if(isSSL.Equals("NONE",StringComparison.CurrentCultureIgnoreCase))
     		this.sslSeclect.SelectedIndex = 1;
 
-		if(initialServerSelection != 4)
+		if(initialServerSelection != Global.maxServerNumber)
 		{
 			this.imapAddressInput.IsEnabled = false;
 			this.imapPortInput.IsEnabled = false;
