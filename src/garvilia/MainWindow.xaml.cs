@@ -2184,8 +2184,8 @@ namespace garvilia
         printUsername = new ArrayList();
         try
         {
-            String cimdoString = "SELECT * FROM Win32_PrintJob";
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(cimdoString);
+            String wqlQuery = "SELECT * FROM Win32_PrintJob";
+            ManagementObjectSearcher searcher = new ManagementObjectSearcher(wqlQuery);
             ManagementObjectCollection jobCollection = searcher.Get();
   
             foreach (ManagementObject job in jobCollection)
@@ -2226,8 +2226,8 @@ namespace garvilia
             Console.WriteLine("[GetSelectedJob]select jobId = " + jobId);
 
             int jobIdNumber = Convert.ToInt32(jobId);
-            String cimdoString = "SELECT * FROM Win32_PrintJob WHERE JobID='" + jobIdNumber + "'";
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(cimdoString);
+            String wqlQuery = "SELECT * FROM Win32_PrintJob WHERE JobID='" + jobIdNumber + "'";
+            ManagementObjectSearcher searcher = new ManagementObjectSearcher(wqlQuery);
             ManagementObjectCollection jobCollection = searcher.Get();
   
             System.Collections.IEnumerator e = jobCollection.GetEnumerator();
@@ -2353,29 +2353,29 @@ namespace garvilia
     /// </summary>  
     private void getContentAndPrint()
     {
-        int bigbaseTime = Global.loopToGetMail;
+        int getMailLoopTime = Global.loopToGetMail;
         try
         {
-            bigbaseTime = Convert.ToInt32(printInfo.GetXmlInformation("time")) * 1000;
-            if (bigbaseTime <= 0)
-                bigbaseTime = Global.loopToGetMail;
+            getMailLoopTime = Convert.ToInt32(printInfo.GetXmlInformation("time")) * 1000;
+            if (getMailLoopTime <= 0)
+                getMailLoopTime = Global.loopToGetMail;
         }
         catch (Exception e)
         {
             log.WriteLine("[getContentAndPrint]can not get time, error: " + e.Message);
         }
 
-        Console.WriteLine("\n\n\n\n\n\n Base Time == %d", bigbaseTime / 1000);
+        Console.WriteLine("\n\n\n\n\n\n Base Time == %d", getMailLoopTime / 1000);
 
-        int BIGbaseTime = bigbaseTime / Global.everyPart;
-        int BigSleepCounter = BIGbaseTime;
+        int getMailBaseTime = getMailLoopTime / Global.everyPart;
+        int getMailSleepCounter = getMailBaseTime;
 
         while(!isStop)
         {	//这个循环主要负责几个小时获取一次邮件并打印
 
-            if (BigSleepCounter >= BIGbaseTime || getMailImmediatelyFlag == true)
+            if (getMailSleepCounter >= getMailBaseTime || getMailImmediatelyFlag == true)
             {
-                BigSleepCounter = 0;
+                getMailSleepCounter = 0;
 
                 aeNetMailClass.setParameter(SelectedIndexThread, usernameThread, passwordThread, mailInfoForOther);
 
@@ -2720,7 +2720,7 @@ namespace garvilia
             else//这个地方控制线程获取邮件的等待时间
             {
                 Thread.Sleep(Global.everyPart);
-                BigSleepCounter++;
+                getMailSleepCounter++;
             }
         }
     }
@@ -2848,8 +2848,8 @@ namespace garvilia
 
     	try
     	{
-            String cimdoString = "SELECT * FROM Win32_PrintJob";
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(cimdoString);
+            String wqlQuery = "SELECT * FROM Win32_PrintJob";
+            ManagementObjectSearcher searcher = new ManagementObjectSearcher(wqlQuery);
             ManagementObjectCollection jobCollection = searcher.Get();
     
             foreach (ManagementObject job in jobCollection)
