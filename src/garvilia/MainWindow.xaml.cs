@@ -2150,19 +2150,19 @@ namespace garvilia
         if (job["Size"] != null)
         {
             desc += Environment.NewLine;
-            int tmpSize = 0;
+            int sizeInBytes = 0;
             try
             {
-                tmpSize = Convert.ToInt32(job["Size"]);
+                sizeInBytes = Convert.ToInt32(job["Size"]);
             }
             catch (Exception e)
             {
                 log.WriteLine("[checkAndShowTextBoxOfPrintDetailJob]size convert error: " + e.Message);
             }
-            double tmpSize2 = tmpSize / 1024.0;
-            tmpSize2 = ToHalfAdjust(tmpSize2, 2);
+            double sizeInKB = sizeInBytes / 1024.0;
+            sizeInKB = ToHalfAdjust(sizeInKB, 2);
             desc += dict["size"] + ": ";
-            desc += tmpSize2.ToString() + "KB";
+            desc += sizeInKB.ToString() + "KB";
         }
         if (!detailPrintJobInfoBox.Text.Equals(desc,StringComparison.CurrentCulture))
         {
@@ -2302,20 +2302,20 @@ namespace garvilia
         if (job["Size"] != null)
         {
             desc += Environment.NewLine;
-            int tmpSize = 0;
+            int sizeInBytes = 0;
             try
             {
-                tmpSize = Convert.ToInt32(job["Size"]);
+                sizeInBytes = Convert.ToInt32(job["Size"]);
             }
             catch (Exception expt)
             {
                 log.WriteLine("[printJob_Selected]Convert size to int32 type error: " + expt.Message);
                 log.WriteLine("[printJob_Selected]job[\"Size\"] = " + job["Size"].ToString());
             }
-            double tmpSize2 = tmpSize / 1024.0;
-            tmpSize2 = ToHalfAdjust(tmpSize2, 2);
+            double sizeInKB = sizeInBytes / 1024.0;
+            sizeInKB = ToHalfAdjust(sizeInKB, 2);
             desc += dict["size"] + ": ";
-            desc += tmpSize2.ToString()+"KB";
+            desc += sizeInKB.ToString()+"KB";
         }
         detailPrintJobInfoBox.Text = desc;
         log.WriteLine("[printJob_Selected]jobInfo" + desc);
@@ -2433,9 +2433,9 @@ namespace garvilia
                                             new object[] { networkStatus });
                     }
                 }
-                catch (Exception errMsg4)
+                catch (Exception downloadError)
                 {
-                     log.WriteLine("[getContentAndPrint]download mail error: " + errMsg4.Message);
+                     log.WriteLine("[getContentAndPrint]download mail error: " + downloadError.Message);
                     Boolean networkStatus = false;
                     loginSuccessWindow.Dispatcher.Invoke(
                                       new InvokeNetWorkDelegate(this.UpdateNetWorkStatus),
@@ -2456,9 +2456,9 @@ namespace garvilia
                     }
 
                 }
-                catch (Exception errMsg5)
+                catch (Exception logoutError)
                 {
-                    log.WriteLine("[getContentAndPrint]logout server error: " + errMsg5.Message);
+                    log.WriteLine("[getContentAndPrint]logout server error: " + logoutError.Message);
                     Boolean networkStatus = false;
                     loginSuccessWindow.Dispatcher.Invoke(
                                       new InvokeNetWorkDelegate(this.UpdateNetWorkStatus),
@@ -3373,7 +3373,7 @@ namespace garvilia
     #endregion NetWorkStatus
     private void testAdd_Click(object sender, RoutedEventArgs e)
     {
-        String filename2 = Global.configFileSavedPath + Global.configFileName;
+        String filename = Global.configFileSavedPath + Global.configFileName;
 
         log.WriteLine("\n\n test add button  \n\n");
 
@@ -3387,7 +3387,7 @@ namespace garvilia
         valueList.Add("OK");
 
         XmlDocument xDoc = new XmlDocument();
-        xDoc.Load(filename2);
+        xDoc.Load(filename);
         XmlElement root = null;
         root = xDoc.CreateElement("printerJob");
         XmlElement mostNewContent = null;
@@ -3400,8 +3400,8 @@ namespace garvilia
 
         XmlNode node = xDoc.DocumentElement;
         node.InsertBefore(root, node.FirstChild);
-        File.Delete(filename2);
-        xDoc.Save(filename2);
+        File.Delete(filename);
+        xDoc.Save(filename);
 
         prepareForGridView();
     }
