@@ -146,8 +146,7 @@ namespace garvilia
                 System.Xml.XmlDocument XMLDoc = new System.Xml.XmlDocument();
                 XMLDoc.XmlResolver = null;
                 XMLDoc.Load(fileAbsPath);
-                XmlElement appendNode = null;
-                appendNode = XMLDoc.CreateElement(addNodeName);
+                XmlElement appendNode = XMLDoc.CreateElement(addNodeName);
                 appendNode.InnerText = value;
                 // Existing entries are not checked, so adding an account twice leaves duplicate
                 // elements.

@@ -3388,8 +3388,7 @@ namespace garvilia
 
         XmlDocument xDoc = new XmlDocument();
         xDoc.Load(filename);
-        XmlElement root = null;
-        root = xDoc.CreateElement("printerJob");
+        XmlElement root = xDoc.CreateElement("printerJob");
         XmlElement mostNewContent = null;
         for (int i = 0; i < Global.gridItemName.Length; i++)
         {

@@ -25,14 +25,12 @@ namespace garvilia
         public static String getDefaultPrinterName()
         {
             ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_Printer");
-            String Name;
 
             foreach (ManagementObject printer in searcher.Get())
             {
                 if (printer["Default"] != null && printer["Default"].Equals(true))
                 {
-                    Name = printer["Name"] as string;
-                    return Name;
+                    return printer["Name"] as string;
                 }
             }
 
